@@ -360,7 +360,7 @@ namespace Cribbage2D
         private string dranodexEIP()
         {
             string allHtml= "";
-            StringBuilder url = new StringBuilder("http://www.gamehost.example/ip/");
+            StringBuilder url = new StringBuilder(System.Configuration.ConfigurationManager.AppSettings["ServerIpUrl"]);
 
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url.ToString());
             HttpWebResponse httpWebResponse = null;
