@@ -395,7 +395,7 @@ namespace Cribbage2D
     {
       // The opponent's hand holds placeholders, so one is dropped and the real card arrives in
       // cardToPlay.
-      deck.OpponentPlayCards.Remove(0);
+      deck.OpponentPlayCards.RemoveAt(0);
       deck.PlayedCards.Add(cardToPlay);
       deck.AllPlayedCards.Add(cardToPlay);
     } // MP_OpponentPlaysCard()
