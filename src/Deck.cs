@@ -322,12 +322,6 @@ namespace Cribbage2D
             }
             if ((MyPlayCards.Count == 0) && (OpponentPlayCards.Count == 0))
             {
-                // Below 31 only, because reaching 31 has already scored.
-                if (owner.AutoScore && (currentTotal < 31))
-                {
-                    owner.AllowPegMax(1, "last card");
-                    owner.AddToMyScore(1);
-                }
                 owner.GameState.Add(GameStates.CountingHands);
             } 
             else if ((currentTotal > 0) && (currentTotal < 31))

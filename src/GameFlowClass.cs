@@ -173,8 +173,8 @@ namespace Cribbage2D
         }
  
         // A pending peg error holds the game in crib counting so the player can re-peg. The next
-        // hand is dealt only once the crib is pegged correctly.
-        if (GameState.Contains(GameStates.PegError) == false)
+        // hand is dealt only once the crib is pegged correctly, and not after pegging out.
+        if ((GameState.Contains(GameStates.PegError) == false) && (GameState.Contains(GameStates.MyWin) == false))
         {
           NextHand();
         }
