@@ -87,5 +87,43 @@ namespace Cribbage2D.Tests
         form1.Dispose();
       }
     } // ScoreMenuNumberIsTheClaimForTheCardPlayed()
+    /// <summary>
+    /// Help > About shows the version; the test-mode and legacy server choices start unticked, so
+    /// a login goes to the address in the ServerIpUrl setting.
+    /// </summary>
+    [Fact]
+    public void AboutBoxShowsTheVersionWithTheServerChoicesUnticked()
+    {
+      Form1 form1 = TestSupport.StartForm1();
+      Timer timer = new Timer();
+      try
+      {
+        string shown = "";
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+          if (form1.AboutForm.Visible)
+          {
+            timer.Stop();
+            foreach (Control control in form1.AboutForm.Controls)
+            {
+              shown += control.Text + "\n";
+            }
+            form1.AboutForm.DialogResult = DialogResult.OK;
+          }
+        };
+        timer.Start();
+        TestSupport.MenuItem(form1, "About").PerformClick();
+
+        Assert.Contains(Form1.Version, shown);
+        Assert.False(form1.AboutForm.checkBoxTestMode.Checked);
+        Assert.False(form1.AboutForm.checkBoxLegacyConnection.Checked);
+      }
+      finally
+      {
+        timer.Dispose();
+        form1.Dispose();
+      }
+    } // AboutBoxShowsTheVersionWithTheServerChoicesUnticked()
   } // class DialogTests
 } // namespace Cribbage2D.Tests

@@ -70,21 +70,6 @@ namespace Cribbage2D.Tests
       return done();
     } // PumpUntil()
 
-    private static ToolStripMenuItem MenuItem(Form1 form1, string text)
-    {
-      foreach (ToolStripMenuItem menu in form1.MainMenuStrip.Items)
-      {
-        foreach (ToolStripItem item in menu.DropDownItems)
-        {
-          if (item.Text.Replace("&", "") == text)
-          {
-            return (ToolStripMenuItem)item;
-          }
-        }
-      }
-      return null;
-    } // MenuItem()
-
     private static string AllText(Control control)
     {
       string text = control.Text;
@@ -114,7 +99,7 @@ namespace Cribbage2D.Tests
     /// </summary>
     private void LogIn()
     {
-      MenuItem(form1, "Connect").PerformClick();
+      TestSupport.MenuItem(form1, "Connect").PerformClick();
       Application.DoEvents();
       TestSupport.Call(communications, "linkLabel1_LinkClicked", null, null);
       TcpClient client = gameListener.AcceptTcpClient();
@@ -150,11 +135,11 @@ namespace Cribbage2D.Tests
       Assert.True(PumpUntil(() => AllText(form1).Contains("Connected, Account Expires: 2027-01-31")));
       Assert.True(TestSupport.Field<GameFlowClass>(form1, "gameFlow").CanPlay);
       Assert.Equal(500, TestSupport.Field<GameFlowClass>(form1, "gameFlow").MyPoints);
-      Assert.False(MenuItem(form1, "Connect").Enabled);
+      Assert.False(TestSupport.MenuItem(form1, "Connect").Enabled);
 
-      MenuItem(form1, "Disconnect").PerformClick();
+      TestSupport.MenuItem(form1, "Disconnect").PerformClick();
       Assert.True(PumpUntil(() => AllText(form1).Contains("Disconnected")));
-      Assert.True(MenuItem(form1, "Connect").Enabled);
+      Assert.True(TestSupport.MenuItem(form1, "Connect").Enabled);
       Assert.Null(ReadLineFromClient());
     } // LogInValidateShowExpiryAndDisconnect()
 

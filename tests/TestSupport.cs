@@ -38,5 +38,23 @@ namespace Cribbage2D.Tests
     {
       return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
     } // Call()
+
+    /// <summary>
+    /// A menu item by its text, to click it as a user does.
+    /// </summary>
+    public static ToolStripMenuItem MenuItem(Form1 form1, string text)
+    {
+      foreach (ToolStripMenuItem menu in form1.MainMenuStrip.Items)
+      {
+        foreach (ToolStripItem item in menu.DropDownItems)
+        {
+          if (item.Text.Replace("&", "") == text)
+          {
+            return (ToolStripMenuItem)item;
+          }
+        }
+      }
+      return null;
+    } // MenuItem()
   } // class TestSupport
 } // namespace Cribbage2D.Tests
