@@ -83,6 +83,7 @@ namespace Cribbage2D
       else
       {
         GameState.RestoreNextCountingState();
+        RenderGraphics();
       }
     } // RestoreNextCountingState()
 

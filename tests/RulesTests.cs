@@ -72,5 +72,29 @@ namespace Cribbage2D.Tests
       communications.HandleMessageIn(Messages.MP_PlayingCard + "31");
       Assert.Single(gameFlow.Deck.OpponentPlayCards);
     } // RejoinedOpponentHandShrinksWithEachCardPlayed()
+    [Fact]
+    public void OkAfterAPegErrorOnMyHandShowsTheNextCount()
+    {
+      gameFlow.AutoScore = false;
+      gameFlow.InitSolitaireGame();
+      gameFlow.GameState.Clear();
+      if (gameFlow.GameState.Contains(GameStates.MyDeal))
+      {
+        gameFlow.GameState.SwitchDeal();
+      }
+      gameFlow.Deck.MyCards.Clear();
+      gameFlow.Deck.MyCards.AddRange(new int[] { 16, 17, 38, 51 });   // with the cut, worth 10
+      gameFlow.Deck.cutCard = 2;
+      gameFlow.GameState.Add(GameStates.CountingHands);
+      gameFlow.GameState.Add(GameStates.CountingMyHand);
+      gameFlow.NextCountingState(12);
+      Assert.True(gameFlow.GameState.Contains(GameStates.PegError));
+
+      int paints = 0;
+      TestSupport.Field<System.Windows.Forms.Control>(TestSupport.Field<TableGraphicsClass>(form1, "table"), "owner").Paint += delegate { paints++; };
+      gameFlow.RestoreNextCountingState();                            // the table's Ok
+      Assert.True(gameFlow.GameState.Contains(GameStates.CountingOpponentHand));
+      Assert.True(paints > 0);
+    } // OkAfterAPegErrorOnMyHandShowsTheNextCount()
   } // class RulesTests
 } // namespace Cribbage2D.Tests
