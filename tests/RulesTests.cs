@@ -21,6 +21,21 @@ namespace Cribbage2D.Tests
       form1.Close();
     } // Dispose()
 
+    /// <summary>
+    /// A hand being counted by hand, with the As cut: whose deal it is and which count is on.
+    /// </summary>
+    private void StartManualCount(bool myDeal, GameStates counting)
+    {
+      gameFlow.GameState.Clear();
+      if (gameFlow.GameState.Contains(GameStates.MyDeal) != myDeal)
+      {
+        gameFlow.GameState.SwitchDeal();
+      }
+      gameFlow.Deck.cutCard = 2;
+      gameFlow.GameState.Add(GameStates.CountingHands);
+      gameFlow.GameState.Add(counting);
+    } // StartManualCount()
+
     [Fact]
     public void LastCardPegsOne()
     {
@@ -44,16 +59,9 @@ namespace Cribbage2D.Tests
       gameFlow.InitSolitaireGame();
       gameFlow.AllowPegMax(115, "");
       gameFlow.AddToMyScore(115);
-      gameFlow.GameState.Clear();
-      if (!gameFlow.GameState.Contains(GameStates.MyDeal))
-      {
-        gameFlow.GameState.SwitchDeal();
-      }
       gameFlow.Deck.CribCards.Clear();
       gameFlow.Deck.CribCards.AddRange(new int[] { 0, 4, 8, 13 });   // with the cut, worth 10
-      gameFlow.Deck.cutCard = 2;
-      gameFlow.GameState.Add(GameStates.CountingHands);
-      gameFlow.GameState.Add(GameStates.CountingMyCrib);
+      StartManualCount(true, GameStates.CountingMyCrib);
 
       gameFlow.NextCountingState(6);
       Assert.Equal(121, gameFlow.MyScore);
@@ -72,21 +80,15 @@ namespace Cribbage2D.Tests
       communications.HandleMessageIn(Messages.MP_PlayingCard + "31");
       Assert.Single(gameFlow.Deck.OpponentPlayCards);
     } // RejoinedOpponentHandShrinksWithEachCardPlayed()
+
     [Fact]
     public void OkAfterAPegErrorOnMyHandShowsTheNextCount()
     {
       gameFlow.AutoScore = false;
       gameFlow.InitSolitaireGame();
-      gameFlow.GameState.Clear();
-      if (gameFlow.GameState.Contains(GameStates.MyDeal))
-      {
-        gameFlow.GameState.SwitchDeal();
-      }
       gameFlow.Deck.MyCards.Clear();
       gameFlow.Deck.MyCards.AddRange(new int[] { 16, 17, 38, 51 });   // with the cut, worth 10
-      gameFlow.Deck.cutCard = 2;
-      gameFlow.GameState.Add(GameStates.CountingHands);
-      gameFlow.GameState.Add(GameStates.CountingMyHand);
+      StartManualCount(false, GameStates.CountingMyHand);
       gameFlow.NextCountingState(12);
       Assert.True(gameFlow.GameState.Contains(GameStates.PegError));
 
