@@ -402,6 +402,7 @@ namespace Cribbage2D
     {
       menuItemNewGame.Enabled   = true;
       menuItemAutoScore.Enabled = true;
+      menuItemAutoScore.Checked = gameFlow.AutoScore;   // an invitation may have set the scoring
       listViewPlayers.Enabled   = true;
       if (gameFlow.AmConnected)
       {

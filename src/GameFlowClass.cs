@@ -166,16 +166,22 @@ namespace Cribbage2D
       } // done with opponent's hand
       else if (GameState.Contains(GameStates.CountingMyCrib))  // done with my crib
       {
-        if (AutoScore == false)
+        if ((AutoScore == false) && (AmPlayingOnline == false))
         {
           int maxScore = deck.Score5(deck.CribCards, true, ref scoreLine);
           AllowPegMax(maxScore, scoreLine);
           AddToMyScore(pegging);
         }
  
+        // Online, as with my hand, the other side is told what was pegged and deals the next hand.
+        if (AmPlayingOnline)
+        {
+          GameState.Remove(GameStates.CountingMyCrib);
+          SendMessage(CribbageLibrary.Messages.MP_NextCountingState, pegging.ToString());
+        }
         // A pending peg error holds the game in crib counting so the player can re-peg. The next
         // hand is dealt only once the crib is pegged correctly, and not after pegging out.
-        if ((GameState.Contains(GameStates.PegError) == false) && (GameState.Contains(GameStates.MyWin) == false))
+        else if ((GameState.Contains(GameStates.PegError) == false) && (GameState.Contains(GameStates.MyWin) == false))
         {
           NextHand();
         }

@@ -7,7 +7,7 @@ namespace Cribbage2D.Tests
   public class BoardTests
   {
     // A click on my hole, with score assist on so that the board is 500 pixels high.
-    private static void ClickHole(BoardGraphicsClass board, int hole)
+    internal static void ClickHole(BoardGraphicsClass board, int hole)
     {
       Control owner = TestSupport.Field<Control>(board, "owner");
       Point p = BoardGraphicsClass.points[1, hole];

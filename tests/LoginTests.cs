@@ -176,5 +176,24 @@ namespace Cribbage2D.Tests
       toClient.WriteLine(Messages.UserNotAuthenticated.ToString());
       Assert.True(PumpUntil(() => communications.Visible));
     } // ExpiredAccountActivatesTheDemoAndWrongPasswordShowsTheLoginAgain()
+
+    [Fact]
+    public void OnlineMyCribPeggedByHandIsSentToTheServer()
+    {
+      LogIn();
+      GameFlowClass gameFlow = TestSupport.Field<GameFlowClass>(form1, "gameFlow");
+      form1.formOptions.ScoreAssist.Checked = true;
+      AnswerDialog<FormAcceptWager>(DialogResult.OK);
+      communications.HandleMessageIn(Messages.Wager + "dave\t10\tFalse");   // scored by hand
+      Assert.True(new Messages(ReadLineFromClient()) == Messages.AcceptWager);
+      communications.HandleMessageIn(Messages.MP_InitGame + "1");
+      communications.HandleMessageIn(Messages.MP_DealerAndCards + "True\t16\t17\t18\t19\t20\t21");
+      communications.HandleMessageIn(Messages.MP_NextCountingState + "DealerCrib\t0\t1\t16\t17");
+
+      BoardTests.ClickHole(TestSupport.Field<BoardGraphicsClass>(form1, "board"), 6);
+      Assert.Equal(Messages.MP_NextCountingState + "6", ReadLineFromClient());
+      Assert.Equal(0, gameFlow.MyScore);                      // the server's MP_Pegs moves the pegs
+      Assert.True(gameFlow.GameState.Contains(GameStates.MyDeal));   // no local hand passed the deal on
+    } // OnlineMyCribPeggedByHandIsSentToTheServer()
   } // class LoginTests
 } // namespace Cribbage2D.Tests
