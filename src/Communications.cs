@@ -275,7 +275,7 @@ namespace Cribbage2D
             string result;
 
             pos = str.IndexOf('\t');
-            if (pos > 0)
+            if (pos >= 0)
             {
                 result = str.Substring(0, pos);
             }
@@ -351,6 +351,8 @@ namespace Cribbage2D
              }
             catch
             {
+                if (isConnectionClosed)
+                    mySocket.Close();
                 form1.formOptions.PlaySound(SoundType.AlertMessage);
                 form1.AddTextLeft("Error connecting to Cribbage Server.  Please try again later.");
                 form1.SetStatusText("Not Connected");
@@ -1272,9 +1274,8 @@ namespace Cribbage2D
             this.Left = form1.Location.X+30;
             this.Top = form1.Location.Y+15;
 
-            // retrieve username and password from registry 
-            this.username.Text=this.form1.formOptions.Username;
-            this.password.Text=this.form1.formOptions.Password;
+            // retrieve username and password from registry, unless the user has typed them
+            SetUserinfoFromRegistry(this.form1.formOptions.Username, this.form1.formOptions.Password);
             this.Refresh(); 
         }
 

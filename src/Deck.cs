@@ -483,7 +483,7 @@ namespace Cribbage2D
             }
             else
             {
-                if (MyCards.Count == 0)
+                if (MyPlayCards.Count == 0)
                 {
                     owner.GameState.Add(GameStates.MyGoCalled);
                 }
@@ -783,7 +783,8 @@ namespace Cribbage2D
         }
 
         /// <summary>
-        /// CribCards must already hold at least two cards.
+        /// CribCards must already hold at least two cards. The four come back in ascending order, as
+        /// Score4 needs.
         /// </summary>
         private int[] CribCardsPlusDiscard(int index1, int index2)
         {
@@ -792,6 +793,7 @@ namespace Cribbage2D
             cribPlusDiscard[1] = (int)CribCards[1];
             cribPlusDiscard[2] = (int)OpponentCards[index1];
             cribPlusDiscard[3] = (int)OpponentCards[index2];
+            Array.Sort(cribPlusDiscard);
             return cribPlusDiscard;
         }
 
@@ -1163,13 +1165,13 @@ namespace Cribbage2D
             switch (suitNumber)
             {
                 case 0:
-                    info.Append("s");
+                    info.Append("c");
                     break;
                 case 1:
                     info.Append("d");
                     break;
                 case 2:
-                    info.Append("c");
+                    info.Append("s");
                     break;
                 case 3:
                     info.Append("h");

@@ -258,9 +258,8 @@ namespace Cribbage2D
       deck.Deal();
 
       GameState.Clear();
-      // Rnd.Next(5) gives 0 to 4 switches, so the first dealer is random. For example, 3 switches
-      // leave the deal flipped, and 2 leave it unchanged.
-      int temp = CribbageLibrary.Utility.Rnd.Next(5);
+      // Rnd.Next(2) gives 0 or 1 switch, so either side deals first with even odds.
+      int temp = CribbageLibrary.Utility.Rnd.Next(2);
       for (int i = 0; i < temp; ++i)
       {
         GameState.SwitchDeal();

@@ -39,20 +39,20 @@ namespace Cribbage2D
 		{
 			LoungePlayer thePlayer = new LoungePlayer(playerName, points);
 			players.Add(thePlayer);
-			// Re-sorting after every insert keeps the list ordered by name, so index positions
-			// shift. Duplicate names are kept.
-			players.Sort();
+			// Re-sorting after every insert keeps the players after the host, who came first, ordered
+			// by name, so their index positions shift. Duplicate names are kept.
+			players.Sort(1, players.Count - 1, null);
 		}
 		public void Add(string playerName, int points, string opponentName)
 		{
 			LoungePlayer thePlayer = new LoungePlayer(playerName, points, opponentName);
 			players.Add(thePlayer);
-			players.Sort();
+			players.Sort(1, players.Count - 1, null);
 		}
 		public void Add(LoungePlayer loungePlayer)
 		{
 			players.Add(loungePlayer);
-			players.Sort();
+			players.Sort(1, players.Count - 1, null);
 		}
 
 		public virtual IEnumerator GetEnumerator()

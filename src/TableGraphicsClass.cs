@@ -569,9 +569,11 @@ namespace Cribbage2D
 					Color.LightGreen,
 					LinearGradientMode.Horizontal );
 				e.Graphics.FillEllipse (brush,rect);
+				brush.Dispose();
 
 				Pen penEllipse = new Pen(Color.DarkSeaGreen,cardWidth/20);
 				e.Graphics.DrawEllipse (penEllipse,rect);
+				penEllipse.Dispose();
  
 				rect.Offset(0,(int)cardHeight/15);
 				brush=new LinearGradientBrush (rect,
@@ -581,8 +583,11 @@ namespace Cribbage2D
 				// The text box is widened after the brush is built, so "Go" is not clipped while
 				// the gradient keeps the button's width.
 				rect.Width*=2;
+				Font font = new Font("Ariel",cardWidth/(float)4.5);
 				e.Graphics.DrawString ("Go",
-					new Font("Ariel",cardWidth/(float)4.5), brush,rect,StringFormat.GenericDefault);
+					font, brush,rect,StringFormat.GenericDefault);
+				font.Dispose();
+				brush.Dispose();
 			}
 
 			if (gameFlow.GameState.Contains(GameStates.Cutting)) 
@@ -621,11 +626,14 @@ namespace Cribbage2D
 			{
 				Rectangle rect= new Rectangle(0,0,owner.Width - 100,100);
 				Brush brush=new SolidBrush(Color.Black);
+				Font font = new Font("Ariel",12f, FontStyle.Bold);
 				e.Graphics.DrawString ("Opponent="+gameFlow.OpponentScore,
-					new Font("Ariel",12f, FontStyle.Bold), brush,rect,StringFormat.GenericDefault);
+					font, brush,rect,StringFormat.GenericDefault);
 				rect.Location=new Point(0,20);
 				e.Graphics.DrawString ("Me="+gameFlow.MyScore,
-					new Font("Ariel",12f, FontStyle.Bold), brush,rect,StringFormat.GenericDefault);
+					font, brush,rect,StringFormat.GenericDefault);
+				font.Dispose();
+				brush.Dispose();
 			}
 		}
 		#endregion Render
@@ -825,6 +833,7 @@ namespace Cribbage2D
 							scoreMenu.Top = ptClientToScreen.Y-50;
 						
 							dr = scoreMenu.ShowDialog(form1);
+							scoreMenu.Dispose();
 							if ( dr == DialogResult.Cancel )
 							{
 								return;

@@ -103,6 +103,8 @@ namespace Cribbage2D.Tests
       Assert.Equal(2, players.Items.Count);
       Assert.Equal("Bob|Carl|10-20", Row(players.Items[0]));
       Assert.Equal("Dave|Bob|0-0", Row(players.Items[1]));
+      Server(Messages.PlayerPlayingStatus, "2\tTrue\t\t12-30");   // an empty opponent field
+      Assert.Equal("Bob||12-30", Row(players.Items[0]));
       form1.Close();
     } // Job9_PlayerLinesKeepThePlayersList()
 

@@ -11,24 +11,24 @@ namespace Cribbage2D.Tests
     public void LoungePlayersStaySortedAndRemoveByNameAndIndex()
     {
       LoungePlayersClass players = new LoungePlayersClass();
-      players.Add("mike", 300);
-      players.Add("anna", 100);
-      players.Add("zoe", 200, "anna");
+      players.Add("mike", 300);                 // the host, first in
+      players.Add("zoe", 200, "mike");
+      players.Add("anna", 100);                 // sorts before the host
       List<string> names = new List<string>();
       foreach (LoungePlayer player in players)
       {
         names.Add(player.playerName);
       }
-      Assert.Equal(new[] { "anna", "mike", "zoe" }, names);
+      Assert.Equal(new[] { "mike", "anna", "zoe" }, names);
       Assert.Equal(300, players.GetPoints("mike"));
       Assert.Equal(-1, players.GetPoints("nobody"));
 
-      Assert.Equal(1, players.Remove("mike"));
-      Assert.Equal(-1, players.Remove("mike"));
       players.Remove(0);                        // the host stays
-      Assert.True(players.HasPlayer("anna"));
       players.Remove(1);
-      Assert.False(players.HasPlayer("zoe"));
+      Assert.True(players.HasPlayer("mike"));
+      Assert.False(players.HasPlayer("anna"));
+      Assert.Equal(1, players.Remove("zoe"));
+      Assert.Equal(-1, players.Remove("zoe"));
     } // LoungePlayersStaySortedAndRemoveByNameAndIndex()
 
     [Fact]
