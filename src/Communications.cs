@@ -472,16 +472,16 @@ namespace Cribbage2D
                 else
                     Console.WriteLine("IN> " + (new Messages(compoundMessage)).Debugstring());
             }
-            Messages qkw = new Messages(compoundMessage);
+            Messages messageCode = new Messages(compoundMessage);
             string message = Messages.StripMessageCode(compoundMessage);
 
-            if (qkw == Messages.Ping)
+            if (messageCode == Messages.Ping)
             {
                 SendMessage(Messages.Pong);
             }
             #region GAME CHAT   *** GAME CHAT ***
 
-            else if (qkw == Messages.GameChat)
+            else if (messageCode == Messages.GameChat)
             {
                 string username, style;
                 float fontsize;
@@ -515,7 +515,7 @@ namespace Cribbage2D
             #endregion
             #region GAME HANDLING   *** GAME HANDLING ***
 
-            else if (qkw == Messages.MP_DealerAndCards) 
+            else if (messageCode == Messages.MP_DealerAndCards) 
             {
                 bool dealer;
                 int[] card =new int[6];
@@ -532,91 +532,91 @@ namespace Cribbage2D
                 form1.AddTextLeft("");
                 owner.MP_NextHand(dealer,card);
             }
-            else if (qkw == Messages.MP_JoinCards) 
+            else if (messageCode == Messages.MP_JoinCards) 
             {
-                bool mydiscard;
-                int numCards,firstDiscard,secondDiscard;
-                int[] cards;
-                int[] mycrib;
+                bool myDeal;
+                int numCards,numOpponentCards,cutCard;
+                int[] myCards;
+                int[] tableCards;
 
                 //parse the inbound string
-                mydiscard = Convert.ToBoolean(head(message));
+                myDeal = Convert.ToBoolean(head(message));
                 message = tail(message);
-                firstDiscard = Convert.ToInt32(head(message));
+                numOpponentCards = Convert.ToInt32(head(message));
                 message = tail(message);
-                secondDiscard = Convert.ToInt32(head(message));
+                cutCard = Convert.ToInt32(head(message));
                 message = tail (message);
                 numCards = Convert.ToInt32(head(message));
                 message = tail(message);
-                cards = new int[numCards];
+                myCards = new int[numCards];
                 for (int i=0;i<numCards;i++)
                 {
-                    cards[i]=Convert.ToInt32(head(message));
+                    myCards[i]=Convert.ToInt32(head(message));
                     message = tail(message);
                 }
 
                 numCards = Convert.ToInt32(head(message));
                 message = tail(message);
-                mycrib = new int[numCards];
+                tableCards = new int[numCards];
                 for(int i=0;i<numCards;i++) 
                 {
-                    mycrib[i]=Convert.ToInt32(head(message));
+                    tableCards[i]=Convert.ToInt32(head(message));
                     message = tail(message);
                 
                 }
                 form1.AddTextLeft("");
-                owner.MP_JoinCards(mydiscard,cards,mycrib,firstDiscard,secondDiscard);
+                owner.MP_JoinCards(myDeal,myCards,tableCards,numOpponentCards,cutCard);
             }
 
-            else if (qkw == Messages.MP_Discard) 
+            else if (messageCode == Messages.MP_Discard) 
             {
                 form1.formOptions.PlaySound(SoundType.Discard);
                 owner.MP_Discard(); 
             }
-            else if (qkw == Messages.MP_Cut) 
+            else if (messageCode == Messages.MP_Cut) 
             {
                 owner.GameState.Add(GameStates.Cutting);
             }
-            else if (qkw == Messages.MP_CutCard)
+            else if (messageCode == Messages.MP_CutCard)
             {
                 owner.Deck.MP_SetCutCard(Convert.ToInt32(message));
                 owner.GameState.Add(GameStates.ShowCutCard);
                 owner.GameState.Add(GameStates.PlayingCards);
             }
-            else if (qkw == Messages.MP_PlayACard) 
+            else if (messageCode == Messages.MP_PlayACard) 
             {
                 form1.formOptions.PlaySound(SoundType.PlayACard);
                 owner.GameState.Add(GameStates.PlayACard);
             }
-            else if (qkw == Messages.MP_PlayingCard) 
+            else if (messageCode == Messages.MP_PlayingCard) 
             {
                 owner.MP_OpponentPlaysCard(Convert.ToInt32(message)); 
             }
-            else if (qkw == Messages.MP_Reset31) 
+            else if (messageCode == Messages.MP_Reset31) 
             {
                 owner.Deck.Reset31();
             }
 
-            else if (qkw == Messages.MP_Pegs)
+            else if (messageCode == Messages.MP_Pegs)
             {
-                int p1,p2,pd;
-                char owner;
+                int playerNumber,front,back;
+                char pegType;
 
-                p1 = Convert.ToInt32(head(message));
+                playerNumber = Convert.ToInt32(head(message));
                 message=tail(message);
-                p2 = Convert.ToInt32(head(message));
+                front = Convert.ToInt32(head(message));
                 message=tail(message);
-                pd = Convert.ToInt32(head(message));
-                owner = Convert.ToChar(tail(message));
+                back = Convert.ToInt32(head(message));
+                pegType = Convert.ToChar(tail(message));
 
-                this.owner.SetPegs(p1,p2,pd,owner);
+                this.owner.SetPegs(playerNumber,front,back,pegType);
             }
-            else if (qkw == Messages.MP_InitHand) 
+            else if (messageCode == Messages.MP_InitHand) 
             {
                 owner.MP_InitHand(); 
                 owner.MyPlayerNumber = Convert.ToInt32(message);
             }
-            else if (qkw == Messages.MP_NextCountingState) 
+            else if (messageCode == Messages.MP_NextCountingState) 
             {
                 
                 string playerType = head(message);
@@ -689,22 +689,22 @@ namespace Cribbage2D
                     }
                 }
             }
-            else if (qkw == Messages.MP_JoinCounting)
+            else if (messageCode == Messages.MP_JoinCounting)
             {
-                bool won;
-                int score;
+                bool myDeal;
+                int cutCard;
 
-                won= Convert.ToBoolean(head(message));
-                score=Convert.ToInt32(tail(message));
+                myDeal= Convert.ToBoolean(head(message));
+                cutCard=Convert.ToInt32(tail(message));
                 
-                owner.MP_JoinCounting(won,score);
+                owner.MP_JoinCounting(myDeal,cutCard);
             }
-            else if (qkw == Messages.MP_DoneCounting)
+            else if (messageCode == Messages.MP_DoneCounting)
             {
                 owner.NextHand();
             }
 
-            else if (qkw == Messages.MP_VerifyWin)
+            else if (messageCode == Messages.MP_VerifyWin)
             {
                 if (MessageBox.Show(form1,
                     "Your opponent has pegged out, do you agree that they are the winner?",
@@ -719,7 +719,7 @@ namespace Cribbage2D
                     SendMessage(Messages.MP_WinVerified,false.ToString());
                 }
             }
-            else if (qkw == Messages.MP_WinVerified)
+            else if (messageCode == Messages.MP_WinVerified)
             {
                 int winnerNumber;
                 winnerNumber = Convert.ToInt32(message);
@@ -753,7 +753,7 @@ namespace Cribbage2D
                 }
                 
             }
-            else if ( qkw == Messages.LostOpponent)
+            else if ( messageCode == Messages.LostOpponent)
             {
                 owner.GameState.Add(GameStates.MPWait);
                 form1.formOptions.PlaySound(SoundType.OpponentLeavesGame);
@@ -786,7 +786,7 @@ namespace Cribbage2D
 #endregion
             #region RANDOM STUFF
 
-            else if ( qkw == Messages.MsgBox)
+            else if ( messageCode == Messages.MsgBox)
             {
                 System.Windows.Forms.MessageBox.Show(message);
             }
@@ -794,7 +794,7 @@ namespace Cribbage2D
             #endregion
             #region CHAT COMMANDS       *** CHAT COMMANDS ***
 
-            else if (qkw == Messages.LoungeChat)
+            else if (messageCode == Messages.LoungeChat)
             {
                
                 string username, style;
@@ -829,7 +829,7 @@ namespace Cribbage2D
                 else
                     form1.AddFormattedTextLeft(message, username, fontsize, fs, rgb);
             }
-            else if (qkw == Messages.ServerChat)
+            else if (messageCode == Messages.ServerChat)
             {
                 message = head(message);
 
@@ -847,7 +847,7 @@ namespace Cribbage2D
             #endregion
             #region SETUP CODE          *** SETUP CODE ***
 
-            else if (qkw == Messages.Wager)
+            else if (messageCode == Messages.Wager)
             {
                 form1.DisableListViewPlayers();
                 string playerName;
@@ -893,13 +893,13 @@ namespace Cribbage2D
                     form1.DoCloseGameActions();
                 }
             }
-            else if ( qkw == Messages.DeclineWager)
+            else if ( messageCode == Messages.DeclineWager)
             {
                 MessageBox.Show(form1,"Your invitation to play was declined.");
                 form1.DoCloseGameActions();
                 this.myOpponent = null;
             }
-            else if (qkw == Messages.AcceptWager)
+            else if (messageCode == Messages.AcceptWager)
             {
                 amPlayingOnline = true;
                 form1.DoStartGameActions(true);
@@ -909,13 +909,13 @@ namespace Cribbage2D
                 form1.AddTextLeft("Your invitation to play was accepted, you are playing for " + wager + " against " + this.myOpponent + ".");
                 form1.EnableTextBox1();
             }
-            else if ( qkw == Messages.MP_InitGame)
+            else if ( messageCode == Messages.MP_InitGame)
             {
                 amPlayingOnline = true;
                 owner.MP_InitGame();
                 owner.MyPlayerNumber = Convert.ToInt32(message);
             }
-            else if( qkw == Messages.InitialLounge)
+            else if( messageCode == Messages.InitialLounge)
             {
                 form1.RemoveLoungesTab();
                 form1.ShowPlayersTab();
@@ -950,18 +950,18 @@ namespace Cribbage2D
                 }
 
             }
-            else if (qkw == Messages.PlayerAdd)
+            else if (messageCode == Messages.PlayerAdd)
             {
                 string name, id;
                 name = head(message);
                 id = tail(message);
                 form1.AddPlayer(name,id,false,"","");  
             }
-            else if ( qkw== Messages.PlayerRemove)
+            else if ( messageCode== Messages.PlayerRemove)
             {
                 form1.RemovePlayer(message);
             }
-            else if (qkw== Messages.PlayerPlayingStatus)
+            else if (messageCode== Messages.PlayerPlayingStatus)
             {
                 string id, opponentName, status;
                 bool isLoggedIn;
@@ -979,7 +979,7 @@ namespace Cribbage2D
                 form1.ChangePlayerStatus(id,isLoggedIn, opponentName, status, message);
 
             }
-            else if ( qkw == Messages.Version )
+            else if ( messageCode == Messages.Version )
             {
                 form1.SetStatusText("Connected");
                 try 
@@ -1013,18 +1013,18 @@ namespace Cribbage2D
                     return false;
                 }
             }
-            else if ( qkw == Messages.UserAuthenticated)
+            else if ( messageCode == Messages.UserAuthenticated)
             {
                 form1.formOptions.Username = this.username.Text;
                 form1.formOptions.Password = this.password.Text;
             }
-            else if ( qkw == Messages.UserValidated)
+            else if ( messageCode == Messages.UserValidated)
             {
                 this.canPlay = true;    
                 this.myPoints = Convert.ToInt64 ( message );
                 form1.AddTextLeft ("You are connected to the Cribbage Server. Please select a lounge.");
             }
-            else if ( qkw == Messages.LoungeNames)
+            else if ( messageCode == Messages.LoungeNames)
             {
 
                 form1.RemovePlayersTab();
@@ -1054,7 +1054,7 @@ namespace Cribbage2D
                 }
 
             }
-            else if ( qkw == Messages.LoungeCounts)
+            else if ( messageCode == Messages.LoungeCounts)
             {
                 int numLounges;
                 numLounges = Convert.ToInt32(head(message));
@@ -1078,7 +1078,7 @@ namespace Cribbage2D
 
             #endregion
             #region LOGIN CODE          *** LOGIN CODE ***
-            else if (qkw == Messages.ExpiredAccount)
+            else if (messageCode == Messages.ExpiredAccount)
             {
                 FormAccountExpired f = new FormAccountExpired();
                 DialogResult r = f.ShowDialog(this);
@@ -1094,7 +1094,7 @@ namespace Cribbage2D
 
 
             }
-            else if ( qkw == Messages.UserNotAuthenticated)
+            else if ( messageCode == Messages.UserNotAuthenticated)
             { 
                 FormAuthenticationError f = new FormAuthenticationError();
                 DialogResult dr = f.ShowDialog (this);
@@ -1111,20 +1111,20 @@ namespace Cribbage2D
                     CloseConnection();
                 }
             }
-            else if ( qkw == Messages.ActivateDemo)
+            else if ( messageCode == Messages.ActivateDemo)
             {
                 form1.AddTextLeft("It is recommended that you visit our web page and submit your e-mail address so that you may retrieve your password if you should forget it. Click 'Submit e-mail Address' in the Main menu. We take no responsibility for lost Usernames or Passwords if you do not keep your e-mail address up to date.");
                 form1.formOptions.Username = this.username.Text;
                 form1.formOptions.Password = this.password.Text;
             }
-            else if ( qkw == Messages.ExirationDate)
+            else if ( messageCode == Messages.ExirationDate)
             {
                 form1.SetStatusText("Connected, Account Expires: "+ message);
             }
 
             #endregion
             #region CLEANUP
-            else if ( qkw == Messages.DestroyMe)
+            else if ( messageCode == Messages.DestroyMe)
             {
                 // nothing, we've disconnected
                 messageQueue.Clear();
