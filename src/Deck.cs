@@ -176,8 +176,7 @@ namespace Cribbage2D
             // Sorted, so the crib order does not depend on which discard arrived first.
             CribCards.Sort();
 
-            int[] myNewCards = new int[4];
-            myNewCards = MyCardsMinusDiscard(discardIndex1, discardIndex2);
+            int[] myNewCards = MyCardsMinusDiscard(discardIndex1, discardIndex2);
             MyCards.Clear();
             MyCards.AddRange(myNewCards);
             MyPlayCards.Clear();
@@ -235,8 +234,7 @@ namespace Cribbage2D
             CribCards.Add(OpponentCards[discardIndex2]);
             CribCards.Sort();
 
-            int[] opponentNewCards = new int[4];
-            opponentNewCards = OpponentCardsMinusDiscard(discardIndex1, discardIndex2);
+            int[] opponentNewCards = OpponentCardsMinusDiscard(discardIndex1, discardIndex2);
             OpponentCards.Clear();
             OpponentCards.AddRange(opponentNewCards);
             OpponentPlayCards.Clear();
@@ -900,36 +898,36 @@ namespace Cribbage2D
                     cardRanks[i] = cardRanks[i] + 1;
                 }
             }
-            int foots = 0;
+            int total = 0;
             for (int i = 0; i < 4; i++)
             {
-                foots += cardRanks[i];
+                total += cardRanks[i];
             }
-            if (foots == 15)
+            if (total == 15)
             {
                 score += 2;
             }
-            for (int count0 = 0; count0 < 4; count0++)
+            for (int skipped = 0; skipped < 4; skipped++)
             {
-                foots = 0;
-                for (int count1 = 0; count1 < 4; count1++)
+                total = 0;
+                for (int i = 0; i < 4; i++)
                 {
-                    if (count1 != count0)
+                    if (i != skipped)
                     {
-                        foots += cardRanks[count1];
+                        total += cardRanks[i];
                     }
                 }
-                if (foots == 15)
+                if (total == 15)
                 {
                     score += 2;
                 }
             }
-            for (int count2 = 0; count2 < 3; count2++)
+            for (int i = 0; i < 3; i++)
             {
-                for (int count3 = count2 + 1; count3 < 4; count3++)
+                for (int j = i + 1; j < 4; j++)
                 {
-                    foots = cardRanks[count2] + cardRanks[count3];
-                    if (foots == 15)
+                    total = cardRanks[i] + cardRanks[j];
+                    if (total == 15)
                     {
                         score += 2;
                     }
@@ -1000,43 +998,43 @@ namespace Cribbage2D
                     score += numberOfCardsOfSameSuit;
                 }
             }
-            int[] cardsRankSize = new int[5];
-            int[] cardsSuitSize = new int[5];
+            int[] countValues = new int[5];
+            int[] cardSuits = new int[5];
             for (int i = 0; i < 5; i++)
             {
-                cardsRankSize[i] = CountValue((int)cardsOut[i]);
-                cardsSuitSize[i] = (int)cardsOut[i] % 4;
+                countValues[i] = CountValue((int)cardsOut[i]);
+                cardSuits[i] = (int)cardsOut[i] % 4;
             }
             numberOfCardsOfSameSuit = 0;
 
             // The nested loops visit every subset of two to five of the five cards; each subset
             // totalling 15 scores 2. numberOfCardsOfSameSuit is reused here as a plain counter.
-            for (int AArayIndex1 = 0; AArayIndex1 < 4; AArayIndex1++)
+            for (int index1 = 0; index1 < 4; index1++)
             {
-                for (int AArayIndex2 = AArayIndex1 + 1; AArayIndex2 < 5; AArayIndex2++)
+                for (int index2 = index1 + 1; index2 < 5; index2++)
                 {
-                    for (int AArayIndex3 = AArayIndex2 + 1; AArayIndex3 < 5; AArayIndex3++)
+                    for (int index3 = index2 + 1; index3 < 5; index3++)
                     {
-                        for (int AArayIndex4 = AArayIndex3 + 1; AArayIndex4 < 5; AArayIndex4++)
+                        for (int index4 = index3 + 1; index4 < 5; index4++)
                         {
-                            for (int AArayIndex5 = AArayIndex4 + 1; AArayIndex5 < 5; AArayIndex5++)
+                            for (int index5 = index4 + 1; index5 < 5; index5++)
                             {
-                                if (((((cardsRankSize[AArayIndex1] + cardsRankSize[AArayIndex2]) + cardsRankSize[AArayIndex3]) + cardsRankSize[AArayIndex4]) + cardsRankSize[AArayIndex5]) == 15)
+                                if (((((countValues[index1] + countValues[index2]) + countValues[index3]) + countValues[index4]) + countValues[index5]) == 15)
                                 {
                                     numberOfCardsOfSameSuit += 2;
                                 }
                             }
-                            if ((((cardsRankSize[AArayIndex1] + cardsRankSize[AArayIndex2]) + cardsRankSize[AArayIndex3]) + cardsRankSize[AArayIndex4]) == 15)
+                            if ((((countValues[index1] + countValues[index2]) + countValues[index3]) + countValues[index4]) == 15)
                             {
                                 numberOfCardsOfSameSuit += 2;
                             }
                         }
-                        if ((((cardsRankSize[AArayIndex1] + cardsRankSize[AArayIndex2]) + cardsRankSize[AArayIndex3]) == 15))
+                        if ((((countValues[index1] + countValues[index2]) + countValues[index3]) == 15))
                         {
                             numberOfCardsOfSameSuit += 2;
                         }
                     }
-                    if (((cardsRankSize[AArayIndex1] + cardsRankSize[AArayIndex2]) == 15))
+                    if (((countValues[index1] + countValues[index2]) == 15))
                     {
                         numberOfCardsOfSameSuit += 2;
                     }
@@ -1049,9 +1047,9 @@ namespace Cribbage2D
             }
             // Counts how many cards hold each rank.
             int[] compareRanks = new int[13];
-            for (int AArayIndex1 = 0; AArayIndex1 < 13; AArayIndex1++)
+            for (int index1 = 0; index1 < 13; index1++)
             {
-                compareRanks[AArayIndex1] = 0;
+                compareRanks[index1] = 0;
             }
             foreach (int card in cardsOut)
             {
@@ -1061,13 +1059,13 @@ namespace Cribbage2D
             int runIndex = -99;
             // Finds the first stretch of three or more consecutive ranks that are present. Five
             // cards can form only one such stretch.
-            for (int AArayIndex1 = 0; AArayIndex1 < 13; AArayIndex1++)
+            for (int index1 = 0; index1 < 13; index1++)
             {
-                if (compareRanks[AArayIndex1] > 0)
+                if (compareRanks[index1] > 0)
                 {
                     if (runIndex < 0)
                     {
-                        runIndex = AArayIndex1;
+                        runIndex = index1;
                     }
                     ++runSize;
                     continue;
@@ -1097,21 +1095,21 @@ namespace Cribbage2D
             }
                 
             numberOfCardsOfSameSuit = 0;
-            for (int AArayIndex1 = 0; AArayIndex1 < 13; AArayIndex1++)
+            for (int index1 = 0; index1 < 13; index1++)
             {
-                compareRanks[AArayIndex1] = 0;
+                compareRanks[index1] = 0;
             }
             for (int i = 0; i < 5; i++)
             {
                 compareRanks[(int)cardsOut[i] / 4]++;
             }
 
-            for (int AArayIndex1 = 0; AArayIndex1 < 13; AArayIndex1++)
+            for (int index1 = 0; index1 < 13; index1++)
             {
-                if (compareRanks[AArayIndex1] > 1)
+                if (compareRanks[index1] > 1)
                 {
                     // A rank held n times scores n*n-n: 2 cards give 2, 3 give 6.
-                    numberOfCardsOfSameSuit += (compareRanks[AArayIndex1] * compareRanks[AArayIndex1]) - compareRanks[AArayIndex1];
+                    numberOfCardsOfSameSuit += (compareRanks[index1] * compareRanks[index1]) - compareRanks[index1];
                 }
             }
             if (numberOfCardsOfSameSuit > 0)
