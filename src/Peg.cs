@@ -53,18 +53,18 @@ namespace Cribbage2D
 			if(scoreAssistOn==false)yOffset=0;
 			// Points 0 to 10 and 51 to 60 give size 3, 11 to 20 and 41 to 50 give 2, and 21 to 40
 			// give 1; a value of 121 wraps to 121%61=60, size 3.
-			int shift=pegPointValue%61;
+			int holeInRun=pegPointValue%61;
 			int sizeInd=1;
-			if(shift<61)sizeInd=3;
-			if(shift<51)sizeInd=2;
-			if(shift<41)sizeInd=1;
-			if(shift<31)sizeInd=1;
-			if(shift<21)sizeInd=2;
-			if(shift<11)sizeInd=3;
-			PointF arrowPoint=(PointF)(BoardGraphicsClass.points[player,pegPointValue]);
+			if(holeInRun<61)sizeInd=3;
+			if(holeInRun<51)sizeInd=2;
+			if(holeInRun<41)sizeInd=1;
+			if(holeInRun<31)sizeInd=1;
+			if(holeInRun<21)sizeInd=2;
+			if(holeInRun<11)sizeInd=3;
+			PointF arrowPoint=BoardGraphicsClass.points[player,pegPointValue];
 			// Board points are laid out for a 500-pixel height; with score assist on, 76 pixels
 			// are taken off first, so an owner height of 576 gives a factor of 1.
-			float multi=(float)(ownerHeight-yOffset)/(float)500;
+			float multi=(float)(ownerHeight-yOffset)/500f;
 			arrowPoint.Y=arrowPoint.Y*multi;
 			isHighlighted=false;
 			// The hit box spans the drawn line, which runs up and left from the tip, plus a
@@ -83,19 +83,19 @@ namespace Cribbage2D
 		{
 			int yOffset=76;
 			if(scoreAssistOn==false)yOffset=0;
-			int shift=pegPointValue%61;
+			int holeInRun=pegPointValue%61;
 			int sizeInd=1;
-			if(shift<61)sizeInd=3;
-			if(shift<51)sizeInd=2;
-			if(shift<41)sizeInd=1;
-			if(shift<31)sizeInd=1;
-			if(shift<21)sizeInd=2;
-			if(shift<11)sizeInd=3;
+			if(holeInRun<61)sizeInd=3;
+			if(holeInRun<51)sizeInd=2;
+			if(holeInRun<41)sizeInd=1;
+			if(holeInRun<31)sizeInd=1;
+			if(holeInRun<21)sizeInd=2;
+			if(holeInRun<11)sizeInd=3;
 			if(sizeInd==1)pegPen.Width=5;
 			if(sizeInd==2)pegPen.Width=6;
 			if(sizeInd==3)pegPen.Width=7;
-			PointF arrowPoint=(PointF)(BoardGraphicsClass.points[player,pegPointValue]);
-			float multi=(float)(ownerHeight-yOffset)/(float)500;
+			PointF arrowPoint=BoardGraphicsClass.points[player,pegPointValue];
+			float multi=(float)(ownerHeight-yOffset)/500f;
 			arrowPoint.Y=arrowPoint.Y*multi;
 			g.SmoothingMode=System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 			g.DrawLine(pegPen, arrowPoint.X, arrowPoint.Y,arrowPoint.X-5-sizeInd*2, arrowPoint.Y-15-sizeInd*2);
