@@ -259,8 +259,8 @@ namespace Cribbage2D
 
       GameState.Clear();
       // Rnd.Next(2) gives 0 or 1 switch, so either side deals first with even odds.
-      int temp = CribbageLibrary.Utility.Rnd.Next(2);
-      for (int i = 0; i < temp; ++i)
+      int dealSwitches = CribbageLibrary.Utility.Rnd.Next(2);
+      for (int i = 0; i < dealSwitches; ++i)
       {
         GameState.SwitchDeal();
       }
@@ -499,7 +499,7 @@ namespace Cribbage2D
       {
         boardGraphics.AddToOpponentScore(add);
       }
-    } // AddToOpponentsScore()
+    } // AddToOpponentScore()
 
   } // class GameFlowClass
 } // namespace Cribbage2D

@@ -21,10 +21,10 @@ namespace Cribbage2D
 		}
 		public int CompareTo(object loungePlayer)
 		{
-			string b = ((LoungePlayer)loungePlayer).playerName;
+			string otherName = ((LoungePlayer)loungePlayer).playerName;
 			// Culture-sensitive name order. Throws if the argument is not a LoungePlayer, or if
 			// either name is null.
-			return playerName.CompareTo(b);
+			return playerName.CompareTo(otherName);
 		}
 	}
 	//-----------------------------------------------------------------------------
