@@ -83,8 +83,8 @@ namespace Cribbage2D
 				}
 				float angle=-15.0f;
 				float scale=0.4f;
-				float currentWidth=(float)(cardWidth/2*scale);
-				float currentHeight=(float)(cardHeight/2*scale);
+				float currentWidth=cardWidth/2*scale;
+				float currentHeight=cardHeight/2*scale;
 				int numOnTop=cardList.Count;
 				// Offline, the opponent's fan never shows more than four backs, whatever the list
 				// holds.
@@ -93,8 +93,8 @@ namespace Cribbage2D
 				{
 					// Move it up to the upper left corner, so Rotate will rotate
 					// this card around its own center
-					float tempCardDisplayX=(float)currentWidth/2+i*3;
-					float tempCardDisplayY=(float)currentHeight/2-i*1.5f;
+					float tempCardDisplayX=currentWidth/2+i*3;
+					float tempCardDisplayY=currentHeight/2-i*1.5f;
 
 					// Translate to the card's centre first, then prepend the rotation, so each
 					// card turns about its own centre rather than the control origin.
@@ -123,14 +123,14 @@ namespace Cribbage2D
 				{
 					e.Graphics.DrawImage(deckStack,
 										5,
-										(float)(owner.Height-cardHeight)/2,
+										(owner.Height-cardHeight)/2,
 										owner.Width/standardWidth*157*0.8f,
 										owner.Height/standardHeight*221*0.8f);	
 					if (gameFlow.GameState.Contains(GameStates.ShowCutCard))
 					{
 						e.Graphics.DrawImage(Deck.faceImages[gameFlow.Deck.cutCard],	
 							5+cardWidth*0.03f,
-							(float)(owner.Height-cardHeight+cardHeight*0.05f)/2,
+							(owner.Height-cardHeight+cardHeight*0.05f)/2,
 							cardWidth*0.78f,
 							cardHeight*0.78f);
 					}
@@ -138,7 +138,7 @@ namespace Cribbage2D
 					{
 						e.Graphics.DrawImage(form1.formOptions.BackImage,
 							5+cardWidth*0.03f,
-							(float)(owner.Height-cardHeight+cardHeight*0.05f)/2,
+							(owner.Height-cardHeight+cardHeight*0.05f)/2,
 							cardWidth*0.78f,
 							cardHeight*0.78f);
 					}
@@ -160,7 +160,7 @@ namespace Cribbage2D
 				for (int i=0;i<numCribCards;i++)
 				{
 					e.Graphics.DrawImage(form1.formOptions.BackImage,
-										owner.Width -(float)(cardWidth)+offset,
+										owner.Width -cardWidth+offset,
 										cribtop + offset,
 										cardWidth*0.78f,
 										cardHeight*0.78f);
@@ -201,7 +201,7 @@ namespace Cribbage2D
 					{
 						e.Graphics.DrawImage(Deck.faceImages[card],	
 							+cardWidth+5+offset*cardWidth*0.03f,
-							(float)(owner.Height-cardHeight+cardHeight*0.05f)/2,
+							(owner.Height-cardHeight+cardHeight*0.05f)/2,
 							cardWidth*0.78f,
 							cardHeight*0.78f);
 						// At 0.03 * cardWidth per unit, a step of 8 moves each played card about a
@@ -221,12 +221,12 @@ namespace Cribbage2D
 			{
 				e.Graphics.DrawImage(deckStack,
 									5,
-									(float)(owner.Height-cardHeight)/2,
+									(owner.Height-cardHeight)/2,
 									owner.Width/standardWidth*157*0.8f,
 									owner.Height/standardHeight*221*0.8f);	
 				e.Graphics.DrawImage(Deck.faceImages[gameFlow.Deck.cutCard],	
 					5+cardWidth*0.03f,
-					(float)(owner.Height-cardHeight+cardHeight*0.05f)/2,
+					(owner.Height-cardHeight+cardHeight*0.05f)/2,
 					cardWidth*0.78f,
 					cardHeight*0.78f);
 
@@ -250,7 +250,7 @@ namespace Cribbage2D
 					for (int i=0;i<numCribCards;i++)
 					{
 						e.Graphics.DrawImage(form1.formOptions.BackImage,
-							owner.Width -(float)(cardWidth)+offset,
+							owner.Width -cardWidth+offset,
 							cribtop+offset,
 							cardWidth*0.78f,
 							cardHeight*0.78f);
@@ -293,7 +293,7 @@ namespace Cribbage2D
 								Color.Gray,
 								LinearGradientMode.Horizontal );
 							e.Graphics.DrawString ("Ok",
-								new Font("Ariel",cardWidth/(float)4.5), brush,rect,StringFormat.GenericDefault);
+								new Font("Ariel",cardWidth/4.5f), brush,rect,StringFormat.GenericDefault);
 						}
 					}
 				}
@@ -351,13 +351,13 @@ namespace Cribbage2D
 					}
 					if (!gameFlow.GameState.Contains(GameStates.PegError))
 					{
-						Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+						Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 						LinearGradientBrush brush=new LinearGradientBrush (rect,
 							Color.Black, 
 							Color.Red,
 							LinearGradientMode.Horizontal );
 						e.Graphics.DrawString ("Count your Hand",
-							new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+							new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 						// The second pass is drawn 2 pixels up and left of the first, so the first
 						// shows as a shadow.
 						rect.Location=new Point(rect.Left-2,rect.Top-2);
@@ -366,7 +366,7 @@ namespace Cribbage2D
 							Color.DarkSlateBlue,
 							LinearGradientMode.Horizontal );
 						e.Graphics.DrawString ("Count your Hand",
-							new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+							new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 					}
 				}
 			}
@@ -388,20 +388,20 @@ namespace Cribbage2D
 					{
 						form1.formOptions.ShowLeftPanel.Checked=true;
 					}
-					Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+					Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 					LinearGradientBrush brush=new LinearGradientBrush (rect,
 						Color.Black, 
 						Color.Red,
 						LinearGradientMode.Horizontal );
 					e.Graphics.DrawString ("Count your Crib",
-						new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+						new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 					rect.Location=new Point(rect.Left-2,rect.Top-2);
 					brush=new LinearGradientBrush (rect,
 						Color.MediumPurple, 
 						Color.DarkSlateBlue,
 						LinearGradientMode.Horizontal );
 					e.Graphics.DrawString ("Count your Crib",
-						new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+						new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 				}
 			}
 			if (gameFlow.GameState.Contains(GameStates.PegError))
@@ -429,20 +429,20 @@ namespace Cribbage2D
 						}
 						if (!gameFlow.GameState.Contains(GameStates.PegError))
 						{
-							Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+							Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 							LinearGradientBrush brush=new LinearGradientBrush (rect,
 								Color.Black, 
 								Color.Red,
 								LinearGradientMode.Horizontal );
 							e.Graphics.DrawString ("Count your Hand",
-								new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+								new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 							rect.Location=new Point(rect.Left-2,rect.Top-2);
 							brush=new LinearGradientBrush (rect,
 								Color.MediumPurple, 
 								Color.DarkSlateBlue,
 								LinearGradientMode.Horizontal );
 							e.Graphics.DrawString ("Count your Hand",
-								new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+								new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 						}
 					}
 				}
@@ -464,20 +464,20 @@ namespace Cribbage2D
 						{
 							form1.formOptions.ShowLeftPanel.Checked=true;
 						}
-						Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+						Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 						LinearGradientBrush brush=new LinearGradientBrush (rect,
 							Color.Black, 
 							Color.Red,
 							LinearGradientMode.Horizontal );
 						e.Graphics.DrawString ("Count your Crib",
-							new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+							new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 						rect.Location=new Point(rect.Left-2,rect.Top-2);
 						brush=new LinearGradientBrush (rect,
 							Color.MediumPurple, 
 							Color.DarkSlateBlue,
 							LinearGradientMode.Horizontal );
 						e.Graphics.DrawString ("Count your Crib",
-							new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+							new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 					}					
 				}
 			}
@@ -490,68 +490,68 @@ namespace Cribbage2D
 					Color.Red,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("Select Discards",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 				rect.Location=new Point(rect.Left-2,rect.Top-2);
 				brush=new LinearGradientBrush (rect,
 					Color.MediumPurple, 
 					Color.DarkSlateBlue,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("Select Discards",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 			}
 			
 			if (gameFlow.GameState.Contains(GameStates.MPWait))
 			{
-				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 				LinearGradientBrush brush=new LinearGradientBrush (rect,
 					Color.Black, 
 					Color.Red,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("Waiting for opponent!!!",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 				rect.Location=new Point(rect.Left-2,rect.Top-2);
 				brush=new LinearGradientBrush (rect,
 					Color.MediumPurple, 
 					Color.DarkSlateBlue,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("Waiting for opponent!!!",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 			}
 
 			if (gameFlow.GameState.Contains(GameStates.MyWin)) 
 			{
-				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 				LinearGradientBrush brush=new LinearGradientBrush (rect,
 					Color.Black, 
 					Color.Red,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("You Win!!!",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 				rect.Location=new Point(rect.Left-2,rect.Top-2);
 				brush=new LinearGradientBrush (rect,
 					Color.MediumPurple, 
 					Color.DarkSlateBlue,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("You Win!!!",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 			}
 
 			if (gameFlow.GameState.Contains(GameStates.OpponentWin)) 
 			{
-				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),(int)(owner.Height/2),2000,2000);
+				Rectangle rect= new Rectangle((int)(cardWidth*0.78f),owner.Height/2,2000,2000);
 				LinearGradientBrush brush=new LinearGradientBrush (rect,
 					Color.Black, 
 					Color.Red,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("You Lose",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 				rect.Location=new Point(rect.Left-2,rect.Top-2);
 				brush=new LinearGradientBrush (rect,
 					Color.MediumPurple, 
 					Color.DarkSlateBlue,
 					LinearGradientMode.Horizontal );
 				e.Graphics.DrawString ("You Lose",
-					new Font("Ariel",cardWidth/(float)4), brush,rect,StringFormat.GenericDefault);
+					new Font("Ariel",cardWidth/4f), brush,rect,StringFormat.GenericDefault);
 			}
 
 			if (gameFlow.GameState.Contains(GameStates.PlayACard)) 
@@ -583,7 +583,7 @@ namespace Cribbage2D
 				// The text box is widened after the brush is built, so "Go" is not clipped while
 				// the gradient keeps the button's width.
 				rect.Width*=2;
-				Font font = new Font("Ariel",cardWidth/(float)4.5);
+				Font font = new Font("Ariel",cardWidth/4.5f);
 				e.Graphics.DrawString ("Go",
 					font, brush,rect,StringFormat.GenericDefault);
 				font.Dispose();
