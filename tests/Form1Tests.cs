@@ -6,7 +6,7 @@ using Xunit;
 namespace Cribbage2D.Tests
 {
   /// <summary>
-  /// The jobs that run through the main window, started as Program starts it; server lines go to
+  /// What a user does through the main window, started as Program starts it; server lines go to
   /// the real Communications.HandleMessageIn.
   /// </summary>
   public class Form1Tests
@@ -45,7 +45,7 @@ namespace Cribbage2D.Tests
     } // ClickTwoCards()
 
     [Fact]
-    public void Job1_StartShowsTheWindowAndPaintsTheWelcomeBanner()
+    public void StartShowsTheWindowAndPaintsTheWelcomeBanner()
     {
       Assert.NotNull(Control<BoardGraphicsClass>("board"));
       Assert.Same(form1, Control<Panel>("panelTable").Parent.Parent.Parent);
@@ -54,10 +54,10 @@ namespace Cribbage2D.Tests
       Assert.Single(Control<TabControl>("tabControl1").TabPages);   // lounges and players wait for the server
       Assert.Equal("Not Connected", Control<ToolStripStatusLabel>("statusLabel").Text);
       form1.Close();
-    } // Job1_StartShowsTheWindowAndPaintsTheWelcomeBanner()
+    } // StartShowsTheWindowAndPaintsTheWelcomeBanner()
 
     [Fact]
-    public void Job2_NewGameDealsAndTwoClicksDiscard()
+    public void NewGameDealsAndTwoClicksDiscard()
     {
       Control<ToolStripMenuItem>("menuItemNewGame").PerformClick();
       Assert.Equal(6, GameFlow.Deck.MyCards.Count);
@@ -71,10 +71,10 @@ namespace Cribbage2D.Tests
       }
       Assert.True(GameFlow.GameState.Contains(GameStates.ShowCutCard) && GameFlow.GameState.Contains(GameStates.PlayACard));
       form1.Close();
-    } // Job2_NewGameDealsAndTwoClicksDiscard()
+    } // NewGameDealsAndTwoClicksDiscard()
 
     [Fact]
-    public void Job8_LoungeLinesFillTheLoungesTabAndEnteringOneLeavesIt()
+    public void LoungeLinesFillTheLoungesTabAndEnteringOneLeavesIt()
     {
       ListView lounges = Control<ListView>("listViewLounges");
       Server(Messages.LoungeNames, "2\tMain\tFalse\t1\tPrivate\tTrue\t2");
@@ -90,10 +90,10 @@ namespace Cribbage2D.Tests
       Assert.Equal(2, Control<TabControl>("tabControl1").TabPages.Count);
       Assert.False(GameFlow.GameState.Contains(GameStates.WaitingToSelectLounge));
       form1.Close();
-    } // Job8_LoungeLinesFillTheLoungesTabAndEnteringOneLeavesIt()
+    } // LoungeLinesFillTheLoungesTabAndEnteringOneLeavesIt()
 
     [Fact]
-    public void Job9_PlayerLinesKeepThePlayersList()
+    public void PlayerLinesKeepThePlayersList()
     {
       ListView players = Control<ListView>("listViewPlayers");
       Server(Messages.InitialLounge, "2\tAnn\t1\tFalse\tBob\t2\tTrue\tCarl\t10-20");
@@ -106,10 +106,10 @@ namespace Cribbage2D.Tests
       Server(Messages.PlayerPlayingStatus, "2\tTrue\t\t12-30");   // an empty opponent field
       Assert.Equal("Bob||12-30", Row(players.Items[0]));
       form1.Close();
-    } // Job9_PlayerLinesKeepThePlayersList()
+    } // PlayerLinesKeepThePlayersList()
 
     [Fact]
-    public void Job10_ChatLinesAndTypedChatShowInTheLogBoxes()
+    public void ChatLinesAndTypedChatShowInTheLogBoxes()
     {
       RichTextBox left = Control<RichTextBox>("richTextBoxLeft");
       TextBox textBox1 = Control<TextBox>("textBox1");
@@ -125,10 +125,10 @@ namespace Cribbage2D.Tests
       Assert.Contains("Carl> lounge", Control<RichTextBox>("richTextBoxRight").Text);
       Assert.Contains("Bob> game", left.Text);
       form1.Close();
-    } // Job10_ChatLinesAndTypedChatShowInTheLogBoxes()
+    } // ChatLinesAndTypedChatShowInTheLogBoxes()
 
     [Fact]
-    public void Job11_InvitingDisablesThePlayersUntilTheAnswerStartsTheGame()
+    public void InvitingDisablesThePlayersUntilTheAnswerStartsTheGame()
     {
       ListView players = Control<ListView>("listViewPlayers");
       Server(Messages.UserValidated, "500");
@@ -143,10 +143,10 @@ namespace Cribbage2D.Tests
       Assert.False(Control<ToolStripMenuItem>("menuItemNewGame").Enabled);
       Assert.Contains("accepted", Control<RichTextBox>("richTextBoxLeft").Text);
       form1.Close();
-    } // Job11_InvitingDisablesThePlayersUntilTheAnswerStartsTheGame()
+    } // InvitingDisablesThePlayersUntilTheAnswerStartsTheGame()
 
     [Fact]
-    public void Job12_ServerLinesDealDiscardCutAndAskForACard()
+    public void ServerLinesDealDiscardCutAndAskForACard()
     {
       Server(Messages.MP_InitGame, "0");
       Server(Messages.MP_DealerAndCards, "True\t0\t5\t10\t15\t20\t25");
@@ -162,10 +162,10 @@ namespace Cribbage2D.Tests
       Assert.Equal(40, GameFlow.Deck.cutCard);
       Assert.True(GameFlow.GameState.Contains(GameStates.ShowCutCard) && GameFlow.GameState.Contains(GameStates.PlayACard));
       form1.Close();
-    } // Job12_ServerLinesDealDiscardCutAndAskForACard()
+    } // ServerLinesDealDiscardCutAndAskForACard()
 
     [Fact]
-    public void Job13_AFinishedGameAddsAScoreCardRow()
+    public void AFinishedGameAddsAScoreCardRow()
     {
       Server(Messages.MP_InitGame, "0");
       Timer timer = new Timer();   // answers No to "Play Again?"
@@ -187,6 +187,6 @@ namespace Cribbage2D.Tests
       Assert.Equal("121|0", Row(Control<ListView>("listViewScoreCard").Items[0]));
       Assert.True(Control<ToolStripMenuItem>("menuItemNewGame").Enabled);
       form1.Close();
-    } // Job13_AFinishedGameAddsAScoreCardRow()
+    } // AFinishedGameAddsAScoreCardRow()
   } // class Form1Tests
 } // namespace Cribbage2D.Tests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Cribbage2D.Tests
 {
   /// <summary>
-  /// Job 4, options: the chat font and colour go out in a chat line that Communications reads
+  /// Options: the chat font and colour go out in a chat line that Communications reads
   /// back, and the saved user name and password come back in a new options dialog.
   /// </summary>
   public class OptionsTests
